@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class Liquid : MonoBehaviour
+{
+	
+	void Start ()
+	{
+		
+	}
+	void OnTriggerEnter (Collider other) 
+	{
+		if(other.transform.tag.Equals("Player"))
+		{			
+			GameController.SharedController().ChangeLiquids();
+		}
+	}
+}

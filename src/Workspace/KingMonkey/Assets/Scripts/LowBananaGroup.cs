@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class LowBananaGroup : MonoBehaviour
+{
+	public UILabel mainLabel;
+	
+	void Start ()
+	{
+		
+	}
+}

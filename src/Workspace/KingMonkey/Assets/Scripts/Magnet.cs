@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class Magnet : MonoBehaviour
+{
+
+	
+	void Start ()
+	{
+
+	}
+	
+
+	void Update ()
+	{
+
+	}
+}
