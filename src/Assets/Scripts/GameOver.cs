@@ -38,7 +38,7 @@ public class GameOver : MonoBehaviour {
         ShowSaveMeObjects(false);
 
     }
-    public void ShowObjects (bool show, int score, int highScore, string spriteName)
+    public void ShowObjects (bool show, int score = 0, int highScore = 0, string spriteName = null)
     {
         scoreBox.SetActive(show);
         earnFreeHeartsButton.SetActive (show);

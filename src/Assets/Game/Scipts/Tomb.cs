@@ -203,6 +203,15 @@ public class Tomb : Obstacle {
 			}
 		}
 
+		if(canPlaceFireball && !isFireballPlaced && GameController.SharedController().fireBallObject == null && transform.position.z - GameController.SharedController().player.transform.position.z < 40f)
+		{
+			isFireballPlaced = true;
+			Fireball fireball = Instantiate(fireballPrefab) as Fireball;
+			fireball.transform.position = new Vector3(GameController.SharedController().placeFireballOnLeft ? -3f : 3f, ballCreator.position.y, ballCreator.position.z);
+			GameController.SharedController().placeFireballOnLeft = !GameController.SharedController().placeFireballOnLeft;
+			GameController.SharedController().fireBallObject = fireball.gameObject;
+		}
+
 		if(GameController.SharedController().player)
 		{
 			if(GameController.SharedController().player.transform.position.z > transform.position.z && GameController.SharedController().player.canCheckForCollision ||

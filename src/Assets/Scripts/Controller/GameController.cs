@@ -449,6 +449,7 @@ public class GameController : MonoBehaviour
 			KTPlayerServices.SharedServices().ReportScore(score);
 		}
 		
+		Controller.CheckToShowInterstial();
 		pauseButton.SetActive(false);
 		blackTexture.SetActive(true);
 		ShowGameOverItems(true);
