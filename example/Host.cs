@@ -28,11 +28,6 @@ public static class Host
 		float x, y;
 		switch (args[0])
 		{
-		case "dump":
-			Transform pt = ObstacleCreator.SharedCreator().pool.transform; for (int k = 0; k < pt.childCount; k++) { Transform t = pt.GetChild(k); System.Console.WriteLine("  " + t.name + " " + t.position + " line=" + (t.GetComponent<Tomb>() ? t.GetComponent<Tomb>().currentLine : t.GetComponent<Ring>() ? t.GetComponent<Ring>().currentLine : 9) + (t.GetComponent<Ring>() && t.GetComponent<Ring>().skull ? " skull" : "")); }
-			if (GameObject.Find("CannonBall(Clone)") || GameObject.Find("Explosion(Clone)")) System.Console.WriteLine("CANNON " + GameController.SharedController().ShipPowerUp);
-			if (GameController.SharedController().player.hulk.activeSelf) System.Console.WriteLine("HULK");
-			return true;
 		case "quit":
 			return false;
 		case "state":

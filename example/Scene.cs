@@ -121,8 +121,7 @@ public static class Scene
 		Go("EnvironmentCreator").AddComponent<EnvrionmentCreator>().caveStartPrefab = caveStart.GetComponent<CaveStart>();
 
 		GameObject ui = Go("UI Root");
-		GameObject go = Go("GameController");
-		GameController gc = go.AddComponent<GameController>();
+		GameController gc = Go("GameController").AddComponent<GameController>();
 		gc.player = player;
 		gc.water = Sea("Water", true, 0.1f, 0.4f, 0.8f);
 		sound_delay waves = Go("Waves", gc.water).AddComponent<sound_delay>();
@@ -159,7 +158,7 @@ public static class Scene
 		follow.target = player.transform;
 		follow.cameraHeight = 1f;
 		follow.fieldOfView = 30f;
-		Go("Heart", heartCam, 0f, -1f, 4f).AddComponent<Heart>().gameObject.AddComponent<UISprite>().spriteName = "Heart";
+		Sprite(heartCam, "Heart", "Heart").gameObject.AddComponent<Heart>();
 		GameObject sun = Go("Directional Light", null, 0f, 10f, -5f);
 		sun.transform.localEulerAngles = new Vector3(50f, 0f, 0f);
 		sun.AddComponent<CameraFollow>().targetTransform = player.transform;
@@ -249,7 +248,7 @@ public static class Scene
 		over.scoreBackgroundBox = Sprite(over.gameObject, "ScoreBackgroundBox", "ScoreBackground").gameObject;
 		over.gameOverBackground = Sprite(over.gameObject, "GameOverBackground", "GameOver").gameObject;
 		over.buttonsGroup = Go("ButtonsGroup", over.gameOverBackground);
-		foreach (string name in new[] { "PlayButton", "RestartButton", "NoButtonGameOver", "BuyHeartsButton", "BuyBananasButton" }) Button(over.buttonsGroup, name);
+		foreach (string name in new[] { "PlayButton", "RestartButton", "NoButtonGameOver", "RateUsButton", "BuyHeartsButton", "BuyBananasButton" }) Button(over.buttonsGroup, name);
 		over.earnFreeHeartsButton = Button(over.gameObject, "EarnFreeHearts");
 		over.leaderboardButton = Button(over.gameObject, "LeaderboardButton");
 		over.bragFriendsButton = Button(over.gameObject, "BragFriendsButton");

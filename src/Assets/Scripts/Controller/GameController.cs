@@ -231,6 +231,7 @@ public class GameController : MonoBehaviour
 		
 		if (Controller.shouldDirectlyStartGame) {
 			this.ShowStartingScreen();
+			StartGame();
 		}
 		
 		this.heartsLabel.text = Controller.GetHearts().ToString();
