@@ -190,13 +190,13 @@ public static class Prefabs
 
 		ring = Asset("Ring", "RingObstacle");
 		Ring r = ring.AddComponent<Ring>();
-		Box(ring, new Vector3(0f, 2f, 0f), new Vector3(4f, 4f, 0.5f));
+		Box(ring, new Vector3(0f, 2f, 0f), new Vector3(4f, 6f, 0.5f));
 		Snd(ring, "fireRing", 1f);
 		Rend(ring, 1f, 0.3f, 0f);
-		Box(Go("RimTop", ring, 0f, 4.2f, 0f, true, "RingObstacle"), Vector3.zero, new Vector3(4.8f, 0.4f, 0.5f));
-		Box(Go("RimBottom", ring, 0f, -0.2f, 0f, true, "RingObstacle"), Vector3.zero, new Vector3(4.8f, 0.4f, 0.5f));
-		Box(Go("RimLeft", ring, -2.2f, 2f, 0f, true, "RingObstacle"), Vector3.zero, new Vector3(0.4f, 4f, 0.5f));
-		Box(Go("RimRight", ring, 2.2f, 2f, 0f, true, "RingObstacle"), Vector3.zero, new Vector3(0.4f, 4f, 0.5f));
+		Box(Go("RimTop", ring, 0f, 5.2f, 0f, true, "RingObstacle"), Vector3.zero, new Vector3(4.8f, 0.4f, 0.5f));
+		Box(Go("RimBottom", ring, 0f, -1.2f, 0f, true, "RingObstacle"), Vector3.zero, new Vector3(4.8f, 0.4f, 0.5f));
+		Box(Go("RimLeft", ring, -2.2f, 2f, 0f, true, "RingObstacle"), Vector3.zero, new Vector3(0.4f, 6.4f, 0.5f));
+		Box(Go("RimRight", ring, 2.2f, 2f, 0f, true, "RingObstacle"), Vector3.zero, new Vector3(0.4f, 6.4f, 0.5f));
 		AddCoin(ring, 0f, 2f, 0f);
 		r.skull = Go("Skull", ring, 0f, 2f, 0f, true, "Skeleton", 8);
 		Box(r.skull, Vector3.zero, new Vector3(1.5f, 1.5f, 0.5f));
