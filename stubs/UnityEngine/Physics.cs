@@ -128,16 +128,17 @@ namespace UnityEngine
 					else if (c is Collider col && col.enabled) colliders.Add(col);
 				}
 			}
+			var bodies = colliders.ConvertAll(c => c.attachedRigidbody);
 
 			var touching = new HashSet<long>();
 			for (int i = 0; i < colliders.Count; i++)
 			{
 				Collider a = colliders[i];
-				Rigidbody ra = a.attachedRigidbody;
+				Rigidbody ra = bodies[i];
 				for (int j = i + 1; j < colliders.Count; j++)
 				{
 					Collider b = colliders[j];
-					Rigidbody rb = b.attachedRigidbody;
+					Rigidbody rb = bodies[j];
 					if ((ra == null && rb == null) || ra == rb) continue;
 					if (a.destroyed || b.destroyed || !a.enabled || !b.enabled || !a.bounds.Intersects(b.bounds)) continue;
 					long key = ((long)a.id << 32) | (uint)b.id;
