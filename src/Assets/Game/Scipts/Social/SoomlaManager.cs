@@ -70,7 +70,7 @@ public class SoomlaManager : MonoBehaviour
 		      + " payload= " + payload);
 
 		InAppManager.SharedManager().AddHearts(50);
-		oldString = GameController.SharedController().videoPopup.Activate(true, VideoPopup.PopupType.kSharingSuccessPopup, true);
+		GameController.SharedController().videoPopup.Activate(true, VideoPopup.PopupType.kSharingSuccessPopup, true);
 	}
 	
 	// Callback for ProfileEvents.OnLoginStarted
