@@ -99,7 +99,7 @@ public abstract class GameTest : IDisposable
 	// Runs the example program in a folder of its own (its PlayerPrefs.txt) on the given input.
 	protected static string Example(string folder, string input)
 	{
-		var start = new ProcessStartInfo("mono", "\"" + typeof(Host).Assembly.Location + "\"")
+		var start = new ProcessStartInfo("mono", "\"" + new Uri(typeof(Host).Assembly.CodeBase).LocalPath + "\"")
 		{
 			WorkingDirectory = folder,
 			RedirectStandardInput = true,

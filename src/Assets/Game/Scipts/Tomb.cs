@@ -210,6 +210,7 @@ public class Tomb : Obstacle {
 			fireball.transform.position = new Vector3(GameController.SharedController().placeFireballOnLeft ? -3f : 3f, ballCreator.position.y, ballCreator.position.z);
 			GameController.SharedController().placeFireballOnLeft = !GameController.SharedController().placeFireballOnLeft;
 			GameController.SharedController().fireBallObject = fireball.gameObject;
+			fireball.transform.parent = transform.parent;
 		}
 
 		if(GameController.SharedController().player)

@@ -230,6 +230,7 @@ public class GameController : MonoBehaviour
 		this.fireBallObject = null;
 		
 		if (Controller.shouldDirectlyStartGame) {
+			Controller.shouldDirectlyStartGame = false;
 			this.ShowStartingScreen();
 			StartGame();
 		}
