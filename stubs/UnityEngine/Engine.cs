@@ -194,7 +194,7 @@ namespace UnityEngine
 		{
 			if (go.activeValue == value) return;
 			var changed = new List<GameObject>();
-			Collect(go, changed);
+			if (go.transform.parent == null || go.transform.parent.gameObject.activeInHierarchy) Collect(go, changed);
 			go.activeValue = value;
 			if (built != null || IsAsset(go)) return;
 			foreach (var g in changed)
@@ -216,10 +216,9 @@ namespace UnityEngine
 
 		static void Collect(GameObject go, List<GameObject> list)
 		{
-			if (!go.activeValue && list.Count > 0) return;
-			if (list.Count == 0 && !(go.transform.parent == null || go.transform.parent.gameObject.activeInHierarchy)) return;
 			list.Add(go);
-			foreach (var child in go.transform.children) Collect(child.gameObject, list);
+			foreach (var child in go.transform.children)
+				if (child.gameObject.activeValue) Collect(child.gameObject, list);
 		}
 
 		internal static void SetEnabled(Behaviour b, bool value)
