@@ -62,14 +62,7 @@ namespace UnityEngine
 			later.Clear();
 			foreach (var action in actions) Guard(action);
 
-			foreach (var b in Behaviours())
-			{
-				if (!b.started && b.awoken && b.enabledValue && !b.destroyed && b.gameObject.activeInHierarchy)
-				{
-					b.started = true;
-					Call(b, "Start", null, false);
-				}
-			}
+			StartNew();
 
 			float frameDelta = Time.deltaTime;
 			fixedTime += frameDelta;
@@ -100,6 +93,19 @@ namespace UnityEngine
 			}
 
 			if (pendingLevel != null) LoadLevel();
+		}
+
+		// A loaded level starts before any input reaches it, as in Unity's first frame after the load.
+		static void StartNew()
+		{
+			foreach (var b in Behaviours())
+			{
+				if (!b.started && b.awoken && b.enabledValue && !b.destroyed && b.gameObject.activeInHierarchy)
+				{
+					b.started = true;
+					Call(b, "Start", null, false);
+				}
+			}
 		}
 
 		public static void Reset()
@@ -300,6 +306,7 @@ namespace UnityEngine
 					if (!go.destroyed && !IsAsset(go) && go.activeInHierarchy)
 						foreach (var c in go.components.ToArray()) Wake(c);
 			}
+			StartNew();
 		}
 
 		#endregion

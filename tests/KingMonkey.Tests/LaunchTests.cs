@@ -168,10 +168,11 @@ public class LaunchTests : GameTest
 		{
 			Run("wait 3");
 			Assert.True(Game.gameOver.gameOverBackground.activeSelf);
-			Run("click " + button, "wait 0.5");
+			Run("click " + button);
 			Assert.Equal(button != "PlayButton", Game.mainMenuPanel.activeSelf);
-			Assert.Equal(button == "PlayButton", Pos.z > 2f);
 			if (button != "PlayButton") Run("click MainPlayButton");
+			Run("wait 0.5");
+			Assert.True(Pos.z > 2f);
 		}
 	}
 
