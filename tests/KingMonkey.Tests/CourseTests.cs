@@ -114,6 +114,8 @@ public class CourseTests : GameTest
 		Assert.Equal("Junior", Game.rankSprite.spriteName);
 		Run("wait 4");
 		Assert.True(Game.isGameOver);
+		Put(Creator.ringPrefab, Player.transform.position.x, Player.transform.position.y - 2f, 0f);
+		Run("wait 0.1");
 		Assert.Equal(Game.score, Controller.GetHighScore());
 	}
 
@@ -239,8 +241,13 @@ public class CourseTests : GameTest
 	public void FivePassesOutsideTheLaneKillAndALanePassResetsTheCount()
 	{
 		StartEmptyRun();
-		for (int i = 1; i <= 10; i++) Put(Creator.tombPrefab, i == 5 ? 0f : 3f, 0f, i * 6f + 4f).currentLine = i == 5 ? 0 : 1;
-		Assert.True(FlyUntil(() => Z > 60f, 12f));
+		// a tomb (5) and a ring (10) flown through reset the count; the ring at 15 is the fifth miss after it
+		for (int i = 1; i <= 15; i++)
+		{
+			if (i % 5 == 0) Put(Creator.ringPrefab, i == 15 ? 3f : 0f, 0f, i * 5f + 4f).currentLine = i == 15 ? 1 : 0;
+			else Put(Creator.tombPrefab, 3f, 0f, i * 5f + 4f).currentLine = 1;
+		}
+		Assert.True(FlyUntil(() => Z > 75f, 15f));
 		Assert.False(FlyFor(2f));
 	}
 

@@ -15,7 +15,7 @@ public class Coin : MonoBehaviour {
 
 	void OnTriggerEnter(Collider other) {
 
-		if(other.tag.Equals("Player")) {
+		if(other.tag.Equals("Player") && !GameController.SharedController().isGameOver) {
 			GameController.SharedController().UpdateScore();
 			gameObject.SetActive(false);
 		}

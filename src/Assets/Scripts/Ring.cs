@@ -45,7 +45,15 @@ public class Ring : Obstacle {
 		if(!isMissUpdated && GameController.SharedController().player.transform.position.z > transform.position.z)
 		{
 			isMissUpdated = true;
-			GameController.SharedController().player.UpdateMisses(transform);
+
+			if(Mathf.Round(GameController.SharedController().player.transform.position.x / 3f) != currentLine)
+			{
+				GameController.SharedController().player.UpdateMisses(transform);
+			}
+			else
+			{
+				GameController.SharedController().player.ResetMisses();
+			}
 		}
 	}
 
