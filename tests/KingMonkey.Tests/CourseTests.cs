@@ -309,6 +309,15 @@ public class CourseTests : GameTest
 	[Fact]
 	public void Job16_BottleTurnsThePlayerIntoTheHulkWhoSmashesTotems()
 	{
+		StartRun();
+		Game.currentRound = 3;
+		Assert.True(FlyUntil(() => Game.pirateDragonCombo, 40f));
+		GameObject pirateCombo = Game.pirateDragonCombo;
+		Assert.Equal(DragonPirate.Type.kDragon, pirateCombo.GetComponent<DragonPirate>().type);
+		EnvrionmentCreator.SharedCreator().SendMessage("ChangeEnvironment");
+		Assert.True(FlyUntil(() => Game.pirateDragonCombo && Game.pirateDragonCombo.GetComponent<DragonPirate>().type == DragonPirate.Type.kBottle, 90f));
+		Assert.True(pirateCombo == null);
+		Host.Start();
 		StartEmptyRun();
 		Combo("DragonAndBottle");
 		Run("wait 1");
@@ -343,28 +352,35 @@ public class CourseTests : GameTest
 	}
 
 	[Fact]
-	public void Job18_WorldsGoDayDarkCaveDayAndLiquidsSwitchAtTheirEdge()
+	public void Job18_WorldsGoDayDarkDayCaveDayAndLiquidsSwitchAtTheirEdge()
 	{
 		StartRun();
 		EnvrionmentCreator.SharedCreator().SendMessage("ChangeEnvironment");
 		Assert.True(FlyFor(2f));
 		Assert.Equal(GameController.EnvironmentType.kEnvironmentDark, Game.environmentType);
 		Assert.Same(Game.darkSkyBox, RenderSettings.skybox);
-		Assert.True(Game.lava.activeSelf);
 		Assert.Same(Game.lava, Game.currentLiquid);
+		Assert.False(Game.ship.gameObject.activeSelf);
 		Assert.True(FlyUntil(() => !Game.water.activeSelf, 40f));
 		EnvrionmentCreator.SharedCreator().SendMessage("ChangeEnvironment");
+		Assert.Equal(GameController.EnvironmentType.kEnvironmentDay, Game.environmentType);
+		Assert.Same(Game.daySkyBox, RenderSettings.skybox);
+		Assert.True(Game.ship.gameObject.activeSelf);
+		Assert.True(FlyUntil(() => !Game.lava.activeSelf, 40f));
+		float shipX = Game.ship.transform.position.x;
+		EnvrionmentCreator.SharedCreator().SendMessage("ChangeEnvironment");
 		Assert.Equal(GameController.EnvironmentType.kEnvironmentCave, Game.environmentType);
+		Assert.Same(Game.daySkyBox, RenderSettings.skybox);
+		Assert.True(Game.water.activeSelf);
 		Transform cave = GameObject.FindGameObjectWithTag("CaveStart").transform;
 		Assert.True(FlyUntil(() => cave.position.z - Z < 60f, 40f));
+		Assert.True(Game.ship.transform.position.x > shipX + 1f);
 		Run("swipe up", "swipe up", "swipe up", "wait 0.2");
 		Assert.InRange(Player.transform.position.y, 4.5f, 5.3f);
 		EnvrionmentCreator.SharedCreator().SendMessage("ChangeEnvironment");
 		Assert.Equal(GameController.EnvironmentType.kEnvironmentDay, Game.environmentType);
-		Assert.Same(Game.daySkyBox, RenderSettings.skybox);
-		Assert.True(Game.water.activeSelf);
-		Assert.True(FlyUntil(() => !Game.lava.activeSelf, 40f));
-		Assert.True(cave == null);
+		Assert.Equal(shipX, Game.ship.transform.position.x);
+		Assert.True(FlyUntil(() => cave == null, 40f));
 		Assert.False(Game.isGameOver);
 	}
 

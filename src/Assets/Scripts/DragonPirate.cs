@@ -19,4 +19,9 @@ public class DragonPirate : MonoBehaviour {
 
 		if(dragon) dragon.type = Dragon.DragonType.kStatic;
 	}
+
+	void OnDestroy () {
+
+		if(ObstacleCreator.SharedCreator()) ObstacleCreator.SharedCreator().currentPowerupCount--;
+	}
 }

@@ -53,11 +53,11 @@ public class EnvrionmentCreator : MonoBehaviour {
 
 		controller.envCount++;
 
-		if(controller.environmentType == GameController.EnvironmentType.kEnvironmentDay)
+		if(controller.environmentType == GameController.EnvironmentType.kEnvironmentDay && controller.envCount % 4 == 2)
 		{
 			StartCoroutine("ChangeToDark");
 		}
-		else if(controller.environmentType == GameController.EnvironmentType.kEnvironmentDark)
+		else if(controller.environmentType == GameController.EnvironmentType.kEnvironmentDay)
 		{
 			caveStart = Instantiate(caveStartPrefab) as CaveStart;
 			caveStart.transform.position = new Vector3(0f, 0f, ObstacleCreator.SharedCreator().GetLastCoinZPos() + 40f);
@@ -73,7 +73,8 @@ public class EnvrionmentCreator : MonoBehaviour {
 			controller.currentLiquid = controller.water;
 			controller.environmentType = GameController.EnvironmentType.kEnvironmentDay;
 
-			Destroy(caveStart.gameObject);
+			if(caveStart)
+				Destroy(caveStart.gameObject);
 		}
 	}
 
