@@ -335,6 +335,8 @@ public class CourseTests : GameTest
 	[Fact]
 	public void Job17_UpperTotemsFallFromRoundFourAndTheFirstHoldsPlayUntilASwipe()
 	{
+		Controller.YellowDragonTutorialShown();
+		Controller.PirateDragonTutorialShown();
 		StartRun();
 		Game.currentRound = 4;
 		Assert.True(FlyUntil(() => Game.messageLabel.gameObject.activeSelf, 40f));
@@ -396,5 +398,30 @@ public class CourseTests : GameTest
 		Assert.True(ball == null);
 		Assert.Null(GameObject.Find("Banana(Clone)"));
 		Assert.Equal(4, Controller.GetBananas());
+	}
+
+	[Fact]
+	public void Job29_TheFirstSideDragonAndComboShowTheTapTutorialOnce()
+	{
+		for (int launch = 0; launch < 2; launch++)
+		{
+			Host.Start();
+			StartEmptyRun();
+			Put("Dragon", 2f, 1f, 35f);
+			Assert.True(FlyFor(1f));
+			Assert.Equal(launch == 0, Game.messageLabel.gameObject.activeSelf && Game.messageLabel.text == "Tap The Dragon");
+			Assert.Equal(launch == 0, Game.tutYellowDragon.activeSelf);
+			float y = Game.handSprite.transform.position.y;
+			Assert.True(FlyFor(0.3f));
+			Assert.Equal(launch == 0, Game.handSprite.activeSelf && Game.handSprite.transform.position.y != y);
+			Assert.True(Controller.IsYellowDragonTutorialShown());
+			Assert.True(FlyFor(3f));
+			Assert.False(Game.handSprite.activeSelf || Game.tutYellowDragon.activeSelf || Game.messageLabel.gameObject.activeSelf);
+			Combo("DragonAndPirateCombo");
+			Assert.Equal(launch == 0, Game.tutDragonPirate.activeSelf && Game.handSprite.activeSelf);
+			Run("wait 1");
+			Assert.False(Game.handSprite.activeSelf || Game.tutDragonPirate.activeSelf || Game.messageLabel.gameObject.activeSelf);
+		}
+		Assert.True(Controller.IsPirateDragonTutorialShown());
 	}
 }
