@@ -95,7 +95,6 @@ namespace UnityEngine
 			if (pendingLevel != null) LoadLevel();
 		}
 
-		// A loaded level starts before any input reaches it, as in Unity's first frame after the load.
 		static void StartNew()
 		{
 			foreach (var b in Behaviours())
@@ -306,6 +305,7 @@ namespace UnityEngine
 					if (!go.destroyed && !IsAsset(go) && go.activeInHierarchy)
 						foreach (var c in go.components.ToArray()) Wake(c);
 			}
+			// A loaded level starts before any input reaches it, as in Unity's first frame after the load.
 			StartNew();
 		}
 

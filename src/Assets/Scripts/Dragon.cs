@@ -42,13 +42,15 @@ public class Dragon : MonoBehaviour {
 
 	public static void ShowTutorial(GameObject picture, bool show) {
 
-		if(show)
-			GameController.SharedController().ShowTapMessage();
-		else if(GameController.SharedController().messageLabel.text.Equals("Tap The Dragon"))
-			GameController.SharedController().HideMessageLabel();
+		GameController controller = GameController.SharedController();
 
-		GameController.SharedController().handSprite.SetActive(show);
-		if(show) GameController.SharedController().handSprite.GetComponent<Hand>().Activate();
+		if(show)
+			controller.ShowTapMessage();
+		else if(controller.messageLabel.text.Equals("Tap The Dragon"))
+			controller.HideMessageLabel();
+
+		controller.handSprite.SetActive(show);
+		if(show) controller.handSprite.GetComponent<Hand>().Activate();
 		picture.SetActive(show);
 	}
 
