@@ -361,12 +361,14 @@ public class CourseTests : GameTest
 		Assert.True(FlyFor(2f));
 		Assert.Equal(GameController.EnvironmentType.kEnvironmentDark, Game.environmentType);
 		Assert.Same(Game.darkSkyBox, RenderSettings.skybox);
+		Assert.True(Game.lava.activeSelf);
 		Assert.Same(Game.lava, Game.currentLiquid);
 		Assert.False(Game.ship.gameObject.activeSelf);
 		Assert.True(FlyUntil(() => !Game.water.activeSelf, 40f));
 		EnvrionmentCreator.SharedCreator().SendMessage("ChangeEnvironment");
 		Assert.Equal(GameController.EnvironmentType.kEnvironmentDay, Game.environmentType);
 		Assert.Same(Game.daySkyBox, RenderSettings.skybox);
+		Assert.True(Game.water.activeSelf);
 		Assert.True(Game.ship.gameObject.activeSelf);
 		Assert.True(FlyUntil(() => !Game.lava.activeSelf, 40f));
 		float shipX = Game.ship.transform.position.x;

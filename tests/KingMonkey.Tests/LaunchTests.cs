@@ -170,6 +170,11 @@ public class LaunchTests : GameTest
 			Assert.True(Game.gameOver.gameOverBackground.activeSelf);
 			Run("click " + button);
 			Assert.Equal(button != "PlayButton", Game.mainMenuPanel.activeSelf);
+			if (button == "RestartButton")
+			{
+				Run("wait 0.5");
+				Assert.True(Game.mainMenuPanel.activeSelf && Pos.z < 2f);
+			}
 			if (button != "PlayButton") Run("click MainPlayButton");
 			Run("wait 0.5");
 			Assert.True(Pos.z > 2f);
