@@ -53,7 +53,7 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		public static string operatingSystem { get { return System.Environment.OSVersion.ToString(); } }
+		public static string operatingSystem = System.Environment.OSVersion.ToString();
 	}
 
 	public class HideInInspector : System.Attribute

@@ -292,7 +292,13 @@ public class CourseTests : GameTest
 	public void Job15_PirateJoinsTheShipWhoseCannonBreaksLowerTotemsForTenSeconds()
 	{
 		StartEmptyRun();
-		Pirate pirate = Combo("DragonAndPirateCombo").pirate;
+		DragonPirate combo = Combo("DragonAndPirateCombo");
+		Pirate pirate = combo.pirate;
+		// a second banana at the same combo costs nothing and is not left behind
+		Run("wait 0.3");
+		Tap(combo.gameObject);
+		Run("wait 0.5");
+		Assert.Null(GameObject.Find("Banana(Clone)"));
 		Transform tomb = Put(Creator.tombPrefab, -3f, 0f, 25f).transform;
 		Assert.True(FlyFor(4f));
 		Assert.Equal(Game.ship.pirateTarget, pirate.transform.parent);

@@ -256,6 +256,8 @@ public class ServicesTests : GameTest
 		Assert.Contains("OpenURL market://details?id=com.norrora.islandadventures\n", Run("click RateUsButton"));
 		Application.platform = RuntimePlatform.IPhonePlayer;
 		Assert.Contains("OpenURL itms-apps://itunes.apple.com/", Run("click RateUsButton"));
+		SystemInfo.operatingSystem = "iPhone OS 10.3";
+		Assert.Contains("OpenURL itms-apps://itunes.apple.com/app/id951265531\n", Run("click RateUsButton"));
 	}
 
 	[Fact]

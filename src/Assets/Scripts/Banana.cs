@@ -90,7 +90,7 @@ public class Banana : MonoBehaviour {
 				Destroy(rng.web, 0.2f);
 				Destroy(rng.coin.gameObject, 0.2f);
 
-				StartCoroutine("HideCollider", targetObj.transform.parent.collider);
+				rng.StartCoroutine(HideCollider(targetObj.transform.parent.collider));
 
 				GameController.SharedController().UpdateScore(1);
 			} else {
@@ -102,7 +102,10 @@ public class Banana : MonoBehaviour {
 			
 			DragonPirate drgnPrt = GameController.SharedController().pirateDragonCombo.GetComponent<DragonPirate>();
 
-			if(!drgnPrt.canCheck) return;
+			if(!drgnPrt.canCheck) {
+				Destroy(gameObject);
+				return;
+			}
 
 			int bananas = Controller.GetBananas();
 			bananas--;
@@ -110,7 +113,7 @@ public class Banana : MonoBehaviour {
 
 			GameController.SharedController().bananaLabel.text = bananas.ToString();
 
-			drgnPrt.canCheck = true;
+			drgnPrt.canCheck = false;
 			drgnPrt.audio.Play();
 			drgnPrt.effect.SetActive(true);
 			drgnPrt.effect.transform.parent = drgnPrt.transform.parent;

@@ -319,7 +319,7 @@ public static class Controller {
 		{
 			float osVer = -1;
 			string verStr = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
-			float.TryParse(verStr.Substring(0, 1), out osVer);
+			float.TryParse(verStr.Split('.')[0], out osVer);
 			return osVer;
 		}
 	}
