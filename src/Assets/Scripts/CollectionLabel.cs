@@ -116,7 +116,7 @@ public class CollectionLabel : MonoBehaviour {
 			string holder = c.ToString();
 			
 			if(i < currentLetterIndex) {
-				if(c.Equals(" "))
+				if(c.Equals(' '))
 					holder = " ";
 				else {
 					var col = Controller.GetColor(i);

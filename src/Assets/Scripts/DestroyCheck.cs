@@ -31,6 +31,8 @@ public class DestroyCheck : MonoBehaviour {
 	IEnumerator DestroyParent() {
 		
 		yield return new WaitForSeconds(0.5f);
+
+		while(GameController.SharedController().isGameOver) yield return null;
 		
 		if(!GameController.SharedController().isGameOver) {
 

@@ -679,6 +679,7 @@ public class GameController : MonoBehaviour
 	public void ActivateShipPowerUp()
 	{
 		isShipPowerupActivated = true;
+		StopCoroutine("NegateShipPowerup");
 		StopCoroutine("ToggleShipPowerup");
 		StartCoroutine("ToggleShipPowerup");
 	}

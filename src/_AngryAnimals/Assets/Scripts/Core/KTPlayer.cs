@@ -1065,7 +1065,7 @@ public class KTPlayer : MonoBehaviour
                 {
                     hitObjPos = target.GetComponent<Ring>().GetCoinPosition();
                     hitRingLine = target.GetComponent<Ring>().currentLine;
-                    CheckForRemovalOfSkullItems(collider.GetComponent<Ring>());
+                    CheckForRemovalOfSkullItems(target.GetComponent<Ring>());
                 }
                 else
                 {
