@@ -31,8 +31,6 @@ public class DestroyCheck : MonoBehaviour {
 	IEnumerator DestroyParent() {
 		
 		yield return new WaitForSeconds(0.5f);
-
-		while(GameController.SharedController().isGameOver) yield return null;
 		
 		if(!GameController.SharedController().isGameOver) {
 
@@ -42,6 +40,6 @@ public class DestroyCheck : MonoBehaviour {
 
 			Destroy(parentObject);
 		
-		}
+		} else StartCoroutine("DestroyParent");
 	}
 }
