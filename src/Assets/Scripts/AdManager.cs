@@ -262,14 +262,10 @@ public class AdManager : MonoBehaviour {
 	}
 	
 	public bool canShowVideoAd () {
-		bool finalResult = false;
-		
 		bool chartboostResult = CanShowChartboost();
 		bool unityAdsResult = CanShowUnityAds();
 		
-		finalResult = (chartboostResult || unityAdsResult) ? true : false;
-		
-		return finalResult;
+		return chartboostResult || unityAdsResult;
 	}
 	
 	public bool ShowVideo () {
@@ -312,7 +308,7 @@ public class AdManager : MonoBehaviour {
 			CacheVideo();
 		}
 		
-		return (chartboostResult || unityAdsResult) ? true : false;
+		return chartboostResult || unityAdsResult;
 	}
 	
 	private void CheckDuringGameplay (){

@@ -105,13 +105,11 @@ public class CollectionLabel : MonoBehaviour {
 
 		totalLetters = orignalWord.Length;
 
-		string txt = orignalWord;
-		
 		string modifiedText = string.Empty;
 		
 		for(var i = 0; i < totalLetters; i++) {
 			
-			var c = txt[i];
+			var c = orignalWord[i];
 			
 			string holder = c.ToString();
 			

@@ -193,11 +193,9 @@ public static class Controller {
 			
 			if(splits.Length > 1) {
 				
-				string val_1 = splits[1];
-				
 				int retVal = 0;
 				
-				int.TryParse(val_1, out retVal);
+				int.TryParse(splits[1], out retVal);
 				
 				return retVal;
 				
@@ -213,20 +211,12 @@ public static class Controller {
 
 	private static string GetKey(string key) {
 		
-		string holder = string.Empty;
-		
-		holder = string.Empty + key.GetHashCode() + key;
-		
-		return holder;
+		return string.Empty + key.GetHashCode() + key;
 	}
 
 	private static string GetValue(int val) {
 		
-		string holder = string.Empty;
-		
-		holder = string.Empty + val.GetHashCode() + "$" + val;
-		
-		return holder;
+		return string.Empty + val.GetHashCode() + "$" + val;
 	}
 
 	public static void InitController() {

@@ -681,8 +681,7 @@ public class KTPlayer : MonoBehaviour
             isSwipingDown = false;
             isSwipingUp = false;
 
-            float time = 0.4f;
-            StartCoroutine("ToggleJump", time);
+            StartCoroutine("ToggleJump", 0.4f);
         }
 
         GameController.SharedController().EndStartingMessage();

@@ -138,17 +138,17 @@ public class KTPlayerServices : MonoBehaviour
 	
 	public void Report1HeartsAchievement(int val)
 	{
-		ReportAchievement(false, ach1Hearts, (float)val);
+		ReportAchievement(false, ach1Hearts, val);
 	}	
 	
 	public void Report10HeartsAchievement(int val)
 	{
-		ReportAchievement(true, ach10Hearts, (float)val);	
+		ReportAchievement(true, ach10Hearts, val);	
 	}
 	
 	public void Report50HeartsAchievement(int val)
 	{
-		ReportAchievement(true, ach50Hearts, (float)val);	
+		ReportAchievement(true, ach50Hearts, val);	
 	}
 	
 	public void ReportDarkZoneAchievement()
