@@ -1,39 +1,36 @@
 using UnityEngine;
 
 public class smoky_explosion : MonoBehaviour {
-	private float t1;
-	private float t;
+	private float timeSinceStart;
+	private float timeSinceExplosion;
 	public float delay;
-	private bool expl;
+	private bool hasExploded;
 	public float force_k = 1;
 
-    public smoky_explosion() {
-    }
-
-	private void explo(){
-		expl = true;
+	private void Explode(){
+		hasExploded = true;
 		rigidbody.AddRelativeForce(Vector3.forward*200*force_k*Random.Range(0.9f, 1.1f));
 	}
 
 	// Update is called once per frame
 	void Update () {
-		t1 += Time.deltaTime;
-		if (t1 >= delay) {
-			t+=Time.deltaTime;
+		timeSinceStart += Time.deltaTime;
+		if (timeSinceStart >= delay) {
+			timeSinceExplosion+=Time.deltaTime;
 
-			if (t>0.2f){
+			if (timeSinceExplosion>0.2f){
 				print (particleSystem.startSize);
 				particleSystem.startSize+=(0-particleSystem.startSize)/30;
 				particleSystem.startColor+=(new Color(particleSystem.startColor.r,particleSystem.startColor.g,particleSystem.startColor.b,0)-particleSystem.startColor)/10;
 			}
-			if (t>7){
+			if (timeSinceExplosion>7){
 				Destroy(gameObject);
 			}
 		}
 	}
 	void FixedUpdate () {
-		if (t1 >= delay && !expl) {
-			explo();
+		if (timeSinceStart >= delay && !hasExploded) {
+			Explode();
 		}
 	}
 }

@@ -2,8 +2,6 @@ using UnityEngine;
 
 public class sound_delay : MonoBehaviour {
 
-	public sound_delay() {
-    }
 	void Start () {
 		audio.Play(100200); 
 	}

@@ -1,11 +1,6 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class TapHandler : MonoBehaviour {
-
-	#region Private Variables
-	private static Dictionary<string,int> ft;
-	#endregion
 
 	// Use this for initialization
 	void Start () {

@@ -134,7 +134,7 @@ public class GameController : MonoBehaviour
 	private float poolToPlayerZDiff;
 	private enum ShowType {kShowSaveMe, kShowGameOver, kShowFacebobok};
 	private ShowType showType;
-	private ShowType showType2;
+	private ShowType nextShowType;
 	private string currentRank;
 	private Vector3 rankScale;
 	private AudioSource rankSource;
@@ -478,7 +478,7 @@ public class GameController : MonoBehaviour
 				{
 					shouldShowHighScoreScreen = false;
 					showType = ShowType.kShowFacebobok;
-					showType2 = ShowType.kShowGameOver;
+					nextShowType = ShowType.kShowGameOver;
 					highScoreObj.ShowHighScoreScreen(true, testScore);
 				}
 				else if (isNewHighscore)
@@ -505,7 +505,7 @@ public class GameController : MonoBehaviour
 				{
 					shouldShowHighScoreScreen = false;
 					showType = ShowType.kShowFacebobok;
-					showType2 = ShowType.kShowSaveMe;
+					nextShowType = ShowType.kShowSaveMe;
 					highScoreObj.ShowHighScoreScreen(true, testScore);
 				}
 				else
@@ -544,7 +544,7 @@ public class GameController : MonoBehaviour
 		}
 		else
 		{
-			showType = showType2;
+			showType = nextShowType;
 			if (Controller.isForDesktop)
 			{
 				gameOver.ShowObjects(true, score, Controller.GetHighScore(), currentRank);
@@ -886,7 +886,7 @@ public class GameController : MonoBehaviour
 		}
 	}
 	
-	private void ShowGameOverItems2()
+	private void ShowGameOverPanel()
 	{
 		SharedController().gameOver.ShowObjects(true,score, Controller.GetHighScore(), currentRank);
 	}
@@ -897,7 +897,7 @@ public class GameController : MonoBehaviour
 		facebookGroup.ShowItems(false);
 		if (showType == ShowType.kShowGameOver)
 		{
-			ShowGameOverItems2();
+			ShowGameOverPanel();
 		}
 		else if (showType == ShowType.kShowSaveMe)
 		{
