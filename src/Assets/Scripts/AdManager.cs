@@ -225,22 +225,22 @@ public class AdManager : MonoBehaviour {
 	}
 	
 	public void ShowInterstial (){
-		var tempInt = PlayerPrefs.GetInt("IsChartboost");
+		var isChartboost = PlayerPrefs.GetInt("IsChartboost");
 		
-		if (tempInt == 0) {
+		if (isChartboost == 0) {
 			Chartboost.showInterstitial(CBLocation.Default);
 			Chartboost.cacheInterstitial(CBLocation.Default);
 			
-			tempInt = 1;
+			isChartboost = 1;
 		} else {
 			print ("show chartboost Interstitials");
 			Chartboost.showInterstitial (CBLocation.Default);
 			Chartboost.cacheInterstitial (CBLocation.Default);
-			tempInt = 0;
+			isChartboost = 0;
 		}
 		
 
-		PlayerPrefs.SetInt("IsChartboost", tempInt);
+		PlayerPrefs.SetInt("IsChartboost", isChartboost);
 		PlayerPrefs.Save();
 	}
 

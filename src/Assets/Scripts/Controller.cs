@@ -145,9 +145,9 @@ public static class Controller {
 
 	public static void SetHighScore(int score) {
 		
-		var tempScore = GetHighScore();
+		var highScore = GetHighScore();
 		
-		if(score > tempScore) {
+		if(score > highScore) {
 			PlayerPrefs.SetString(GetKey(highScoreString), GetValue(score));
 			
 			PlayerPrefs.Save();

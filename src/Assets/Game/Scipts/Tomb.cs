@@ -190,14 +190,14 @@ public class Tomb : Obstacle {
 		{
 			float zDiff = transform.position.z - GameController.SharedController().player.transform.position.z;
 			
-			float tempDiff = 15;
+			float dropDistance = 15;
 
 			if(!Controller.IsTombDropTutorialShown())
 			{
-				tempDiff = 8f;
+				dropDistance = 8f;
 			}
 
-			if(zDiff < tempDiff)
+			if(zDiff < dropDistance)
 			{
 				SetupExtras();
 			}

@@ -301,36 +301,36 @@ public class GameController : MonoBehaviour
 		if (isInitial) testScore = Controller.GetHighScore();
 		if (testScore >= Controller.GetHighScore())
 		{
-			AudioClip tempClip = null;
+			AudioClip rankClip = null;
 			if (testScore >= highScoreObj.juniorScore && testScore < highScoreObj.bonkersScore)
 			{
 				name = "Junior"; 
 				textureValue = new Vector2(229f, 297f);
-				tempClip = juniorClip;
+				rankClip = juniorClip;
 			}
 			else if (testScore >= highScoreObj.bonkersScore && testScore < highScoreObj.proScore)
 			{
 				name = "bonkers"; 
 				textureValue = new Vector2(353f, 311f);
-				tempClip = bonkersClip;
+				rankClip = bonkersClip;
 			}
 			else if (testScore >= highScoreObj.proScore && testScore < highScoreObj.goldenScore)
 			{
 				name = "Pro"; 
 				textureValue = new Vector2(380f, 434f);
-				tempClip = proClip;
+				rankClip = proClip;
 			}
 			else if (testScore >= highScoreObj.goldenScore && testScore < highScoreObj.legendaryScore)
 			{
 				name = "golden"; 
 				textureValue = new Vector2(416f, 380f);
-				tempClip = goldenClip;
+				rankClip = goldenClip;
 			}
 			else if (testScore >= highScoreObj.legendaryScore)
 			{
 				name = "Legendary"; 
 				textureValue = new Vector2(353f, 311f);
-				tempClip = legendaryClip;
+				rankClip = legendaryClip;
 			}
 			
 			if (name.Equals(string.Empty))
@@ -349,7 +349,7 @@ public class GameController : MonoBehaviour
 					{
 						rankSprite.transform.localScale = Vector3.zero;
 						iTween.ScaleTo(rankSprite.gameObject, rankScale, 0.5f);
-						rankSource.clip = tempClip;
+						rankSource.clip = rankClip;
 						rankSource.Play();
 						shouldShowHighScoreScreen = true;
 					}
