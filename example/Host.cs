@@ -84,20 +84,20 @@ public static class Host
 		return true;
 	}
 
-	static string F(float value)
+	static string Rounded(float value)
 	{
 		value = (float)System.Math.Round(value, 1);
 		return (value == 0f ? 0f : value).ToString("0.0", CultureInfo.InvariantCulture);
 	}
 
-	static string Q(string text)
+	static string Escaped(string text)
 	{
 		return text == null ? string.Empty : text.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n");
 	}
 
 	static string Shown(UILabel label)
 	{
-		return label.gameObject.activeInHierarchy ? Q(label.text) : string.Empty;
+		return label.gameObject.activeInHierarchy ? Escaped(label.text) : string.Empty;
 	}
 
 	public static string State()
@@ -113,11 +113,11 @@ public static class Host
 		foreach (GameObject go in panels)
 			if (go != null && go.activeInHierarchy) active.Add(go.name);
 		return "score=" + gc.score + " hearts=" + Controller.GetHearts() + " bananas=" + Controller.GetBananas()
-			+ " best=" + Controller.GetHighScore() + " round=" + gc.currentRound + " speed=" + F(gc.player.speed)
-			+ " pos=" + F(pos.x) + "," + F(pos.y) + "," + F(pos.z) + " env=" + gc.environmentType
+			+ " best=" + Controller.GetHighScore() + " round=" + gc.currentRound + " speed=" + Rounded(gc.player.speed)
+			+ " pos=" + Rounded(pos.x) + "," + Rounded(pos.y) + "," + Rounded(pos.z) + " env=" + gc.environmentType
 			+ " gameover=" + (gc.isGameOver ? "true" : "false") + " timescale=" + Time.timeScale.ToString(CultureInfo.InvariantCulture)
 			+ " message=\"" + Shown(gc.messageLabel) + "\" counter=\"" + Shown(gc.counterLabel)
-			+ "\" word=\"" + Q(gc.collectionLabel.GetComponent<UILabel>().text) + "\" popup=\"" + Q(gc.videoPopup.GetCurrentLabelString())
+			+ "\" word=\"" + Escaped(gc.collectionLabel.GetComponent<UILabel>().text) + "\" popup=\"" + Escaped(gc.videoPopup.GetCurrentLabelString())
 			+ "\" active=" + string.Join(",", active.ToArray());
 	}
 }
